@@ -758,6 +758,10 @@ namespace op
 			        {
 			            Console.WriteLine("drag begin");
 
+			            // One press is one drag: the release ends inside the drag, so MouseUp never
+			            // clears this.
+			            mouseDown = false;
+
 			            Console.WriteLine(this.Name);
 
 			            Form1.di = new dragItem();
