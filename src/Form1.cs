@@ -88,6 +88,7 @@ namespace op
 			new ioMenuItems(contextMenu1, iconProvider.ItemIcons);
 			prcList = new cPrcList();
 			ctx = new ctxCtrl();
+			// Mono's menus take no input through a disabled window.
 			ctx.Enabled = true;
 			syncRows();
 		}
