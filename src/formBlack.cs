@@ -460,7 +460,7 @@ public class formBlack : System.Windows.Forms.Form
 			{
 				// This is checked before the system list so the program's own entry is always
 				// blocked, even when cbSystem allows system tasks.
-				if (lvBlack.Items[i].Text.ToLower() == "zenlebex") {
+				if (lvBlack.Items[i].Text.ToLower() == "io_op06") {
 					Console.WriteLine("block self");
 					lvBlack.Items[i].ImageIndex = 1;
 					lvBlack.Items[i].ForeColor = Color.Crimson;

@@ -130,14 +130,20 @@ public abstract class AppTest : IDisposable
 			File.Copy(program, path);
 			copies.Add(path);
 		}
-		ProcessStartInfo info = new ProcessStartInfo("/bin/sh", "-c \"exec 3<&0; " + path + " " + args + " <&3 & echo $!; wait\"");
-		info.UseShellExecute = false;
-		info.RedirectStandardInput = true;
-		info.RedirectStandardOutput = true;
-		Process shell = Process.Start(info);
-		Process p = Process.GetProcessById(int.Parse(shell.StandardOutput.ReadLine()));
-		shells.Add(shell, p);
-		return p;
+		// On the UI thread, so that the list cannot read the process before its exec gives it its name.
+		return UI.Get(() =>
+		{
+			ProcessStartInfo info = new ProcessStartInfo("/bin/sh", "-c \"exec 3<&0; " + path + " " + args + " <&3 & echo $!; wait\"");
+			info.UseShellExecute = false;
+			info.RedirectStandardInput = true;
+			info.RedirectStandardOutput = true;
+			Process shell = Process.Start(info);
+			int id = int.Parse(shell.StandardOutput.ReadLine());
+			for (int i = 0; i < 100 && File.ReadAllText("/proc/" + id + "/comm").Trim() != name; i++) Thread.Sleep(20);
+			Process p = Process.GetProcessById(id);
+			shells.Add(shell, p);
+			return p;
+		});
 	}
 
 	/// <summary>Waits until the process is gone, reaped by its shell.</summary>
