@@ -290,7 +290,7 @@ namespace op
 
 		private void timerSmooth_Tick(object sender, System.EventArgs e)
 		{
-			for (int i = 0; i < pnlList.Controls.Count; i++)
+			for (int i = 0; i < pnlList.Controls.Count && i < prcList.Count; i++)
 			{
 				cPrcItem item = (cPrcItem)prcList[i];
 				prcList.recalcSmooth(i, item.id);
