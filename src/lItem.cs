@@ -586,6 +586,7 @@ namespace op
 			this.miSet2.Text = "$02High";
 			this.miSet2.Click += new System.EventHandler(this.mi_setPrio2_Click);
 			this.miSet3.DefaultItem = true;
+			this.miSet3.Checked = true;
 			this.miSet3.Index = 3;
 			this.miSet3.RadioCheck = true;
 			this.miSet3.Text = "$03Normal";

@@ -77,6 +77,7 @@ public class MainWindowTests : AppTest
 	{
 		Process p = Spawn(NewName());
 		lItem row = RowOf(p);
+		Assert.True(UI.Get(() => Item(row.ContextMenu, "$03Normal").Checked));
 		UI.Run(() => Item(row.ContextMenu, "very Low (advanced)").PerformClick());
 		p.Refresh();
 		Assert.Equal(ProcessPriorityClass.Idle, p.PriorityClass);
