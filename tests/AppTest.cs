@@ -178,6 +178,15 @@ public abstract class AppTest : IDisposable
 		return UI.Get(() => Rows().First(r => r.prcID == p.Id));
 	}
 
+	/// <summary>Gives the process a priority and waits until its row shows it.</summary>
+	protected lItem RowAt(Process p, ProcessPriorityClass priority)
+	{
+		p.PriorityClass = priority;
+		lItem row = RowOf(p);
+		UI.WaitFor(() => row.prcPrio == priority, "priority read");
+		return row;
+	}
+
 	/// <summary>The menu item whose text ends with the label, searched through submenus.</summary>
 	protected static MenuItem Item(Menu menu, string label)
 	{

@@ -99,9 +99,7 @@ public class ManagerTests : AppTest
 		Start();
 		string name = NewName();
 		Process p = Spawn(name);
-		p.PriorityClass = ProcessPriorityClass.BelowNormal;
-		lItem row = RowOf(p);
-		UI.WaitFor(() => row.prcPrio == ProcessPriorityClass.BelowNormal, "priority read");
+		lItem row = RowAt(p, ProcessPriorityClass.BelowNormal);
 		UI.Run(() => Item(row.ContextMenu, "add to priority manager").PerformClick());
 		Assert.True(UI.Get(() => Form1.fPrio.Visible));
 		Assert.Equal(name + " 4", UI.Get(() => PrioList.Items[0].Text + " " + PrioList.Items[0].ImageIndex));

@@ -17,9 +17,7 @@ public class WindowTests : AppTest
 		Start();
 		string name = NewName();
 		Process p = Spawn(name);
-		p.PriorityClass = ProcessPriorityClass.AboveNormal;
-		lItem row = RowOf(p);
-		UI.WaitFor(() => row.prcPrio == ProcessPriorityClass.AboveNormal, "priority read");
+		lItem row = RowAt(p, ProcessPriorityClass.AboveNormal);
 		// The drop text as lItem_MouseMove builds it.
 		string text = UI.Get(() => row.prcID + "}" + row.prcName + "}" + row.prcFile + "}" + Form1.fPrio.prioToInt(row.prcPrio) + "}" + row.prcTitle);
 		Func<Form, DragEventArgs> drop = form =>
