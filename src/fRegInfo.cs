@@ -28,6 +28,7 @@ namespace op
 			this.cControlHeader1.Dock = System.Windows.Forms.DockStyle.Top;
 			this.cControlHeader1.Size = new System.Drawing.Size(360, 45);
 			this.cControlHeader1.Tag = "Registration";
+			this.cControlHeader1.ioChangeOpacity += new ioUiCore.cControlHeader.ioChEventHandler(this.cControlHeader1_ioChangeOpacity);
 			this.cPageHeaderBot1.Dock = System.Windows.Forms.DockStyle.Bottom;
 			this.cPageHeaderBot1.Size = new System.Drawing.Size(360, 20);
 			this.label1.Location = new System.Drawing.Point(8, 56);
@@ -50,6 +51,11 @@ namespace op
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
 			this.Text = "Registration";
 			this.ResumeLayout(false);
+		}
+
+		private void cControlHeader1_ioChangeOpacity(ioUiCore.cControlHeader.ioChEventArgs e)
+		{
+			Opacity = e.opacity;
 		}
 
 		private void butClose_Click(object sender, System.EventArgs e)
