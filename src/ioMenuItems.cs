@@ -112,13 +112,11 @@ namespace op
 			string ui = Application.StartupPath + "/ui/default/";
 			ItemIcons.ImageSize = new Size(16, 16);
 			ItemIcons.ColorDepth = ColorDepth.Depth32Bit;
-			for (int i = 0; i < 16; i++)
+			// Form1 has loaded the priority pictures already.
+			ItemIcons.Images.AddRange(new Image[] { Form1.imgPrio0, Form1.imgPrio1, Form1.imgPrio2, Form1.imgPrio3, Form1.imgPrio4, Form1.imgPrio5 });
+			for (int i = 6; i < 16; i++)
 			{
-				if (i < 6)
-				{
-					ItemIcons.Images.Add(Image.FromFile(ui + "cpuPrio_" + i + ".BMP"));
-				}
-				else if (i < 10)
+				if (i < 10)
 				{
 					ItemIcons.Images.Add(new Bitmap(16, 16));
 				}
