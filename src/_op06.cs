@@ -197,7 +197,14 @@ namespace op
 
 			for (int i = 0; i < prc.Length; i++)
 			{
-				this.addPrcItem(i);
+				try
+				{
+					this.addPrcItem(i);
+				}
+				catch (InvalidOperationException)
+				{
+					// A process ended while the list read it; the next update pass reads what still runs.
+				}
 			}
 
 			sort();
