@@ -201,9 +201,10 @@ namespace op
 				{
 					this.addPrcItem(i);
 				}
-				catch (InvalidOperationException)
+				catch
 				{
-					// A process ended while the list read it; the next update pass reads what still runs.
+					// A process that can't be read, being protected or just ended, gets no row here;
+					// the next update pass reads what still runs.
 				}
 			}
 
@@ -244,31 +245,39 @@ namespace op
 					{
 					}
 
-					// Ids below 4 take their CPU figure from Form1.getIdle instead of
-					// TotalProcessorTime.
-					if (prc[i].Id < 4)
+					try
 					{
-						cpu_x64 = Form1.getIdle();
-					}
-					else
-					{
-						cpu_x64 = prc[i].TotalProcessorTime.TotalMilliseconds;
-					}
+						// Ids below 4 take their CPU figure from Form1.getIdle instead of
+						// TotalProcessorTime.
+						if (prc[i].Id < 4)
+						{
+							cpu_x64 = Form1.getIdle();
+						}
+						else
+						{
+							cpu_x64 = prc[i].TotalProcessorTime.TotalMilliseconds;
+						}
 
-					// oldCPU holds the total from the last update, so curCPU is the time used
-					// since then. For example, 1450 ms now minus 1200 ms before gives 250.
-					double curCPU = (cpu_x64 - ((cPrcItem)this[this.idx]).oldCPU);
-					((cPrcItem)this[this.idx]).curCPU = curCPU;
-					((cPrcItem)this[this.idx]).oldCPU = cpu_x64;
-					((cPrcItem)this[this.idx]).curMEM = prc[i].WorkingSet64;
-					((cPrcItem)this[this.idx]).prio = prio;
+						// oldCPU holds the total from the last update, so curCPU is the time used
+						// since then. For example, 1450 ms now minus 1200 ms before gives 250.
+						double curCPU = (cpu_x64 - ((cPrcItem)this[this.idx]).oldCPU);
+						((cPrcItem)this[this.idx]).curCPU = curCPU;
+						((cPrcItem)this[this.idx]).oldCPU = cpu_x64;
+						((cPrcItem)this[this.idx]).curMEM = prc[i].WorkingSet64;
+						((cPrcItem)this[this.idx]).prio = prio;
+					}
+					catch
+					{
+						// A process that can't be read, being protected or just ended, keeps its
+						// last figures; the rest of the pass goes on.
+					}
 				}
 
 				try
 				{
-					if (((cPrcItem)this[i]).curMEM > memMax)
+					if (((cPrcItem)this[this.idx]).curMEM > memMax)
 					{
-						memMax = ((cPrcItem)this[i]).curMEM;
+						memMax = ((cPrcItem)this[this.idx]).curMEM;
 					}
 				}
 				catch
@@ -288,15 +297,22 @@ namespace op
 
 					if (!Contains(compItem))
 					{
-                        Form1.log.addLog(prc[i].ProcessName + " started");
+						try
+						{
+							Form1.log.addLog(prc[i].ProcessName + " started");
 
-						Console.WriteLine("cComStruct: add new item");
+							Console.WriteLine("cComStruct: add new item");
 
-						addPrcItem(i);
+							addPrcItem(i);
 
-                        Form1.fBlack.update();
-                        Form1.fPrio.update();
-
+							Form1.fBlack.update();
+							Form1.fPrio.update();
+						}
+						catch
+						{
+							// A process that can't be read, such as one the blacklist has just
+							// killed, gets no row; the rest of the pass goes on.
+						}
 					}
 				}
 
@@ -332,6 +348,8 @@ namespace op
 						Console.WriteLine("cComStruct: remove item at: " + this.idx);
 
 						this.RemoveAt(this.idx);
+						// The next row has moved up into this index.
+						i--;
 					}
 				}
 
@@ -429,7 +447,8 @@ namespace op
 				}
 				else if (so == prcListSorting.prio)
 				{
-					return( (new CaseInsensitiveComparer()).Compare( ((cPrcItem)y).prio, ((cPrcItem)x).prio ) );
+					// By level, RealTime first: the enum's own values are not in level order.
+					return( (new CaseInsensitiveComparer()).Compare( Form1.fPrio.prioToInt(((cPrcItem)x).prio), Form1.fPrio.prioToInt(((cPrcItem)y).prio) ) );
 				}
 				else if (so == prcListSorting.file)
 				{

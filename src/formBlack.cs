@@ -550,8 +550,9 @@ public class formBlack : System.Windows.Forms.Form
 					// is skipped by the catch. Entries are added without the duplicate check that
 					// addItem does.
 					string[] split = datLine.Split('}');
+					string path = split.GetValue(1).ToString();
 					lvBlack.Items.Add(split.GetValue(0).ToString(),0);
-					lvBlack.Items[lvBlack.Items.Count-1].SubItems.Add(split.GetValue(1).ToString());
+					lvBlack.Items[lvBlack.Items.Count-1].SubItems.Add(path);
 				} catch {};
 			}
 			objReader.Close();
@@ -632,25 +633,34 @@ public class formBlack : System.Windows.Forms.Form
 			{
 				e.Effect = DragDropEffects.Move;
 				lvBlack.BackColor = Color.LightSteelBlue;
-				((lItem) Form1.di.Controls[0]).selMode = 2;
-				((lItem) Form1.di.Controls[0]).Refresh();
+				// Text dragged from another program has no row in a drag window.
+				if (Form1.di != null && !Form1.di.IsDisposed)
+				{
+					((lItem) Form1.di.Controls[0]).selMode = 2;
+					((lItem) Form1.di.Controls[0]).Refresh();
+				}
 			}
 		}
 
 		private void lvBlack_DragLeave(object sender, System.EventArgs e)
 		{
 			lvBlack.BackColor = Color.FromArgb(250,250,250);
-			((lItem) Form1.di.Controls[0]).selMode = 0;
-			((lItem) Form1.di.Controls[0]).Refresh();
+			if (Form1.di != null && !Form1.di.IsDisposed)
+			{
+				((lItem) Form1.di.Controls[0]).selMode = 0;
+				((lItem) Form1.di.Controls[0]).Refresh();
+			}
 		}
 
 		private void lvBlack_DragDrop(object sender, System.Windows.Forms.DragEventArgs e)
 		{
 			string str = (string)e.Data.GetData(System.Windows.Forms.DataFormats.StringFormat);
 			// The dropped string is '}'-separated. Field 1 is the process name and field 2 is its
-			// path; field 0 is not used here.
+			// path; field 0 is not used here. Other text, with fewer fields, is ignored.
 			string[] strarr = str.Split('}');
-			addItem(strarr.GetValue(1).ToString(),strarr.GetValue(2).ToString());
+			try {
+				addItem(strarr.GetValue(1).ToString(),strarr.GetValue(2).ToString());
+			} catch (IndexOutOfRangeException) {}
 			lvBlack.BackColor = Color.WhiteSmoke;
 		}
 

@@ -592,14 +592,15 @@ namespace op
 				temp.Close ();
 				file = System.IO.File.OpenText( datFile );
 			}
-			// Each line is name}path}index. A line that fails to parse is skipped only from the
-			// failing step on.
+			// Each line is name}path}index. A line that fails to parse is skipped whole: its index
+			// is read before its row is added.
 			while ((input=file.ReadLine())!=null) {
 				try{
 					string[] test=input.Split('}');
+					int prioIndex = System.Convert.ToInt32( test.GetValue(2) );
 					lvPrio.Items.Add( test.GetValue(0).ToString(), 0 );
 					lvPrio.Items[lvPrio.Items.Count-1].SubItems.Add( test.GetValue(1).ToString() );
-					lvPrio.Items[lvPrio.Items.Count-1].ImageIndex = System.Convert.ToInt32( test.GetValue(2) );
+					lvPrio.Items[lvPrio.Items.Count-1].ImageIndex = prioIndex;
 				}catch{}
 			}
 			file.Close();
@@ -679,14 +680,19 @@ namespace op
 			if (e.Data.GetDataPresent(typeof(string))) {
 				e.Effect = System.Windows.Forms.DragDropEffects.Move;
 				lvPrio.BackColor = Color.LightSteelBlue;
-				((lItem)(Form1.di.Controls[0])).selMode = 2;
-				((lItem)(Form1.di.Controls[0])).Refresh();
+				// Text dragged from another program has no row in a drag window.
+				if ( Form1.di != null && !Form1.di.IsDisposed ){
+					((lItem)(Form1.di.Controls[0])).selMode = 2;
+					((lItem)(Form1.di.Controls[0])).Refresh();
+				}
 			}
 		}
 		private void lvPrio_DragLeave(object sender, System.EventArgs e) {
 			lvPrio.BackColor = Color.FromArgb(250,250,250);
-			((lItem)(Form1.di.Controls[0])).selMode = 0;
-			((lItem)(Form1.di.Controls[0])).Refresh();
+			if ( Form1.di != null && !Form1.di.IsDisposed ){
+				((lItem)(Form1.di.Controls[0])).selMode = 0;
+				((lItem)(Form1.di.Controls[0])).Refresh();
+			}
 		}
 		 private void lvPrio_DragDrop(object sender, System.Windows.Forms.DragEventArgs e) {
 			  //handle the drag and drop operation
@@ -695,8 +701,12 @@ namespace op
 			//add text to ListView
 			string[] data2 = Data.Split('}');
 			// Dropped text is split on '}': field 0 is ignored, 1 is the name, 2 is the path, and
-			// 3 is the priority index. Fewer than four fields throws here.
-			this.addItem( data2.GetValue(1).ToString(), data2.GetValue(2).ToString(), this.intToPrio ( System.Convert.ToInt32( data2.GetValue(3) ) ) );
+			// 3 is the priority index. Other text, with fewer fields or no number, is ignored.
+			try{
+				this.addItem( data2.GetValue(1).ToString(), data2.GetValue(2).ToString(), this.intToPrio ( System.Convert.ToInt32( data2.GetValue(3) ) ) );
+			}catch ( IndexOutOfRangeException ){
+			}catch ( FormatException ){
+			}
 			
 			lvPrio.BackColor = Color.WhiteSmoke;
 			Console.WriteLine("prio drag drop");

@@ -136,6 +136,9 @@ namespace op
 
 			[System.Runtime.InteropServices.DllImport("shell32.dll")]
 			public static extern IntPtr SHGetFileInfo(string pszPath, uint dwFileAttributes, ref op.lItem.SHFILEINFO psfi, uint cbSizeFileInfo, uint uFlags);
+
+			[System.Runtime.InteropServices.DllImport("user32.dll")]
+			public static extern bool DestroyIcon(IntPtr hIcon);
 		}
 
 		private lItem.SHFILEINFO shinfo = default(lItem.SHFILEINFO);
@@ -368,11 +371,13 @@ namespace op
 				try
 				{
 					System.Diagnostics.FileVersionInfo fileVersionInfo = System.Diagnostics.FileVersionInfo.GetVersionInfo(prcFile);
-					prcDesc = fileVersionInfo.FileDescription;
-					// Flags 1u|256u request the small icon. Its handle arrives in shinfo.hIcon.
+					prcDesc = fileVersionInfo.FileDescription ?? "";
+					// Flags 1u|256u request the small icon. Its handle arrives in shinfo.hIcon; the
+					// row keeps a copy and gives the shell's handle back.
 					hImgSmall = lItem.Win32.SHGetFileInfo(prcFile, 0u, ref shinfo, (uint)System.Runtime.InteropServices.Marshal.SizeOf(shinfo), 1u | 256u);
 					imgIcon = null;
-					imgIcon = System.Drawing.Icon.FromHandle(shinfo.hIcon);
+					imgIcon = (System.Drawing.Icon)System.Drawing.Icon.FromHandle(shinfo.hIcon).Clone();
+					lItem.Win32.DestroyIcon(shinfo.hIcon);
 					// A description shorter than 2 characters is replaced. Any exception above
 					// leaves no icon and "N/A".
 					if (prcDesc.Length < 2)
@@ -469,6 +474,7 @@ namespace op
 				g.DrawString(prcID.ToString(), font1bs, brushTxt1s, 20f, 10f);
 				g.DrawString(prcDesc, font1b, brushTxt1, 360f, 0f);
 				g.DrawString(filename.ToLower(), font1bs, brushTxt1s, 360f, 10f);
+				brushTxt1.Dispose();
 				brushTxt1 = (System.Drawing.SolidBrush)solidBrush.Clone();
 				solidBrush.Dispose();
 			}
@@ -774,6 +780,10 @@ namespace op
 			            lItem test = new lItem();
 
 			            test.prcName = prcName;
+
+			            test.prcFile = prcFile;
+
+			            test.prcHwnd = prcHwnd;
 
 			            test.prcMEM = prcMEM;
 

@@ -33,6 +33,9 @@ public class MainWindowTests : AppTest
 	[Fact]
 	public void EachSortOrderOrdersTheListAndTheRowsFollow()
 	{
+		// Levels whose enum values are out of level order: Idle's is above Normal's, High's above both.
+		RowAt(Spawn(NewName()), ProcessPriorityClass.Idle);
+		RowAt(Spawn(NewName()), ProcessPriorityClass.High);
 		string[] keys = { "CPU", "name", "id", "memory", "priority", "file" };
 		foreach (string key in keys)
 		{
@@ -58,7 +61,7 @@ public class MainWindowTests : AppTest
 			case "name": return text.Compare(a.name, b.name) <= 0;
 			case "id": return a.id < b.id;
 			case "memory": return a.curMEM >= b.curMEM;
-			case "priority": return a.prio >= b.prio;
+			case "priority": return Form1.fPrio.prioToInt(a.prio) <= Form1.fPrio.prioToInt(b.prio);
 			default: return text.Compare(a.file, b.file) <= 0;
 		}
 	}

@@ -34,8 +34,17 @@ public class ManagerTests : AppTest
 		Assert.Equal(new[] { name + "}/tmp/" + name }, Lines(BlackFile));
 		Assert.True(Ended(p));
 
-		Process again = Spawn(name);
+		// Started beside another program, it is killed in the middle of the pass that finds them
+		// both, and the pass goes on.
+		Process other = null, again = null;
+		UI.Run(() =>
+		{
+			other = Spawn(NewName());
+			again = Spawn(name);
+			app.prcList.update();
+		});
 		Assert.True(Ended(again));
+		Assert.True(UI.Get(() => app.prcList.Cast<cPrcItem>().Any(item => item.id == other.Id)));
 		UI.Run(() => Find<CheckBox>(Form1.fBlack).Checked = true);
 		Assert.Equal(0, UI.Get(() => BlackList.Items[0].ImageIndex));
 	}
@@ -110,9 +119,14 @@ public class ManagerTests : AppTest
 	public void PriorityManagerMenuSetsAPermanentPriority()
 	{
 		string name = NewName();
-		File.WriteAllText(PrioFile, name + "}/tmp/" + name + "}3\n");
+		string bare = NewName();
+		File.WriteAllText(PrioFile, name + "}/tmp/" + name + "}3\n\n" + bare + "}/tmp/" + bare + "\n");
 		Process first = Spawn(name);
+		Process other = Spawn(bare);
 		Start();
+		// A blank line and a line without its priority are skipped, not applied as RealTime.
+		Assert.Equal(1, UI.Get(() => PrioList.Items.Count));
+		Assert.Equal(ProcessPriorityClass.Normal, PriorityOf(other));
 		UI.Run(() => Form1.fPrio.Show());
 		ContextMenu menu = UI.Get(() => PrioList.ContextMenu);
 		Func<string> popup = () => UI.Get(() =>

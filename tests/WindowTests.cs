@@ -20,18 +20,29 @@ public class WindowTests : AppTest
 		lItem row = RowAt(p, ProcessPriorityClass.AboveNormal);
 		// The drop text as lItem_MouseMove builds it.
 		string text = UI.Get(() => row.prcID + "}" + row.prcName + "}" + row.prcFile + "}" + Form1.fPrio.prioToInt(row.prcPrio) + "}" + row.prcTitle);
-		Func<Form, DragEventArgs> drop = form =>
+		Action<Form, string> drop = (form, data) =>
 		{
-			DragEventArgs e = new DragEventArgs(new DataObject(text), 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move);
+			DragEventArgs e = new DragEventArgs(new DataObject(data), 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move);
+			Raise(Find<ListView>(form), "OnDragEnter", e);
 			Raise(Find<ListView>(form), "OnDragDrop", e);
-			return e;
 		};
 
-		UI.Run(() => drop(Form1.fPrio));
+		// Text dragged from another program, passing over or dropped, is ignored.
+		UI.Run(() =>
+		{
+			Raise(Find<ListView>(Form1.fPrio), "OnDragLeave", EventArgs.Empty);
+			Raise(Find<ListView>(Form1.fBlack), "OnDragLeave", EventArgs.Empty);
+			drop(Form1.fPrio, "plain text");
+			drop(Form1.fPrio, "a}b}c}high");
+			drop(Form1.fBlack, "plain text");
+		});
+		Assert.Equal(0, UI.Get(() => Find<ListView>(Form1.fPrio).Items.Count + Find<ListView>(Form1.fBlack).Items.Count));
+
+		UI.Run(() => drop(Form1.fPrio, text));
 		Assert.Equal(name + " 2", UI.Get(() => Find<ListView>(Form1.fPrio).Items[0].Text + " " + Find<ListView>(Form1.fPrio).Items[0].ImageIndex));
 		Assert.Equal(new[] { name + "}/tmp/" + name + "}2" }, Lines(PrioFile));
 
-		UI.Run(() => drop(Form1.fBlack));
+		UI.Run(() => drop(Form1.fBlack, text));
 		Assert.Equal(name, UI.Get(() => Find<ListView>(Form1.fBlack).Items[0].Text));
 		Assert.Equal(new[] { name + "}/tmp/" + name }, Lines(BlackFile));
 		Assert.True(Ended(p));

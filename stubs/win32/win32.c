@@ -32,3 +32,9 @@ void *SHGetFileInfo(const char *path, unsigned int attributes, void *info, unsig
 {
 	return NULL;
 }
+
+/* No handle that SHGetFileInfo gives out here is an icon, so there is none to destroy. */
+int DestroyIcon(void *hIcon)
+{
+	return 0;
+}
