@@ -171,20 +171,26 @@ public abstract class AppTest : IDisposable
 		return Field<Panel>(app, "pnlList").Controls.Cast<lItem>().ToList();
 	}
 
-	/// <summary>Waits until the process has a row, and returns it.</summary>
-	protected lItem RowOf(Process p)
+	/// <summary>
+	/// The row that shows the process now, or null. A row shows the list entry at its index, so a
+	/// sort moves a process to another row: ask again at each use, on the UI thread.
+	/// </summary>
+	protected lItem Row(Process p)
 	{
-		UI.WaitFor(() => Rows().Any(r => r.prcID == p.Id), "row of " + p.Id);
-		return UI.Get(() => Rows().First(r => r.prcID == p.Id));
+		return Rows().FirstOrDefault(r => r.prcID == p.Id);
+	}
+
+	/// <summary>Waits until the process has a row.</summary>
+	protected void RowOf(Process p)
+	{
+		UI.WaitFor(() => Row(p) != null, "row of " + p.Id);
 	}
 
 	/// <summary>Gives the process a priority and waits until its row shows it.</summary>
-	protected lItem RowAt(Process p, ProcessPriorityClass priority)
+	protected void RowAt(Process p, ProcessPriorityClass priority)
 	{
 		p.PriorityClass = priority;
-		lItem row = RowOf(p);
-		UI.WaitFor(() => row.prcPrio == priority, "priority read");
-		return row;
+		UI.WaitFor(() => Row(p) != null && Row(p).prcPrio == priority, "priority read");
 	}
 
 	/// <summary>The menu item whose text ends with the label, searched through submenus.</summary>

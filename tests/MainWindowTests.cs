@@ -24,8 +24,8 @@ public class MainWindowTests : AppTest
 	{
 		string name = NewName();
 		Process p = Spawn(name);
-		lItem row = RowOf(p);
-		UI.WaitFor(() => row.prcName == name && Logged(name + " started"), "started");
+		RowOf(p);
+		UI.WaitFor(() => Row(p) != null && Row(p).prcName == name && Logged(name + " started"), "started");
 		p.Kill();
 		UI.WaitFor(() => Rows().All(r => r.prcID != p.Id) && Logged(name + " closed"), "closed");
 	}
@@ -70,8 +70,8 @@ public class MainWindowTests : AppTest
 	public void KillFromARowMenuEndsTheProcess()
 	{
 		Process p = Spawn(NewName());
-		lItem row = RowOf(p);
-		UI.Run(() => Item(row.ContextMenu, "kill process").PerformClick());
+		RowOf(p);
+		UI.Run(() => Item(Row(p).ContextMenu, "kill process").PerformClick());
 		Assert.True(Ended(p));
 	}
 
@@ -79,13 +79,13 @@ public class MainWindowTests : AppTest
 	public void SetPriorityFromARowMenuChangesTheClassAndTheRowFollows()
 	{
 		Process p = Spawn(NewName());
-		lItem row = RowOf(p);
-		Assert.True(UI.Get(() => Item(row.ContextMenu, "$03Normal").Checked));
-		UI.Run(() => Item(row.ContextMenu, "very Low (advanced)").PerformClick());
+		RowOf(p);
+		Assert.True(UI.Get(() => Item(Row(p).ContextMenu, "$03Normal").Checked));
+		UI.Run(() => Item(Row(p).ContextMenu, "very Low (advanced)").PerformClick());
 		p.Refresh();
 		Assert.Equal(ProcessPriorityClass.Idle, p.PriorityClass);
-		UI.WaitFor(() => Field<System.Drawing.Image>(row, "ingPrio") == Form1.imgPrio5 && Item(row.ContextMenu, "very Low (advanced)").Checked, "icon");
-		Assert.False(UI.Get(() => Item(row.ContextMenu, "$03Normal").Checked));
+		UI.WaitFor(() => Row(p) != null && Field<System.Drawing.Image>(Row(p), "ingPrio") == Form1.imgPrio5 && Item(Row(p).ContextMenu, "very Low (advanced)").Checked, "icon");
+		Assert.False(UI.Get(() => Item(Row(p).ContextMenu, "$03Normal").Checked));
 	}
 
 	[Fact]

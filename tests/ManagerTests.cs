@@ -23,11 +23,11 @@ public class ManagerTests : AppTest
 		Start();
 		string name = NewName();
 		Process p = Spawn(name);
-		lItem row = RowOf(p);
+		RowOf(p);
 		// Killed, as the entry's picture says until a later pass finds it not running.
 		Assert.Equal(2, UI.Get(() =>
 		{
-			Item(row.ContextMenu, "kill and add to blacklist").PerformClick();
+			Item(Row(p).ContextMenu, "kill and add to blacklist").PerformClick();
 			return BlackList.Items[0].ImageIndex;
 		}));
 		Assert.True(UI.Get(() => Form1.fBlack.Visible));
@@ -108,8 +108,8 @@ public class ManagerTests : AppTest
 		Start();
 		string name = NewName();
 		Process p = Spawn(name);
-		lItem row = RowAt(p, ProcessPriorityClass.BelowNormal);
-		UI.Run(() => Item(row.ContextMenu, "add to priority manager").PerformClick());
+		RowAt(p, ProcessPriorityClass.BelowNormal);
+		UI.Run(() => Item(Row(p).ContextMenu, "add to priority manager").PerformClick());
 		Assert.True(UI.Get(() => Form1.fPrio.Visible));
 		Assert.Equal(name + " 4", UI.Get(() => PrioList.Items[0].Text + " " + PrioList.Items[0].ImageIndex));
 		Assert.Equal(new[] { name + "}/tmp/" + name + "}4" }, Lines(PrioFile));

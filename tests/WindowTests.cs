@@ -17,9 +17,9 @@ public class WindowTests : AppTest
 		Start();
 		string name = NewName();
 		Process p = Spawn(name);
-		lItem row = RowAt(p, ProcessPriorityClass.AboveNormal);
+		RowAt(p, ProcessPriorityClass.AboveNormal);
 		// The drop text as lItem_MouseMove builds it.
-		string text = UI.Get(() => row.prcID + "}" + row.prcName + "}" + row.prcFile + "}" + Form1.fPrio.prioToInt(row.prcPrio) + "}" + row.prcTitle);
+		string text = UI.Get(() => { lItem row = Row(p); return row.prcID + "}" + row.prcName + "}" + row.prcFile + "}" + Form1.fPrio.prioToInt(row.prcPrio) + "}" + row.prcTitle; });
 		Action<Form, string> drop = (form, data) =>
 		{
 			DragEventArgs e = new DragEventArgs(new DataObject(data), 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move);
@@ -71,8 +71,8 @@ public class WindowTests : AppTest
 		Start();
 		string name = NewName();
 		Process p = Spawn(name);
-		lItem row = RowOf(p);
-		UI.Run(() => Raise(row, "OnDoubleClick", EventArgs.Empty));
+		RowOf(p);
+		UI.Run(() => Raise(Row(p), "OnDoubleClick", EventArgs.Empty));
 		string[] shown = UI.Get(() =>
 		{
 			Form details = Application.OpenForms.OfType<formDetails>().Single();
@@ -99,8 +99,9 @@ public class WindowTests : AppTest
 			File.WriteAllText(TrialFile, DateTime.Now.AddDays(-31).Ticks.ToString());
 			Start();
 			Assert.True(Form1.expired);
-			lItem row = RowOf(Spawn(NewName()));
-			UI.Run(() => Item(row.ContextMenu, "details").PerformClick());
+			Process p = Spawn(NewName());
+			RowOf(p);
+			UI.Run(() => Item(Row(p).ContextMenu, "details").PerformClick());
 			Assert.Equal("fRegInfo", UI.Get(() => string.Join(",", Application.OpenForms.Cast<Form>().Where(f => f is fRegInfo || f is formDetails).Select(f => f.Name))));
 		}
 		finally
