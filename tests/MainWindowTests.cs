@@ -24,7 +24,6 @@ public class MainWindowTests : AppTest
 	{
 		string name = NewName();
 		Process p = Spawn(name);
-		RowOf(p);
 		UI.WaitFor(() => Row(p) != null && Row(p).prcName == name && Logged(name + " started"), "started");
 		p.Kill();
 		UI.WaitFor(() => Rows().All(r => r.prcID != p.Id) && Logged(name + " closed"), "closed");
