@@ -39,20 +39,6 @@ namespace op
 		public static Image imgIListBkg2;
 		public static Image imgIconNa;
 
-		/// <summary>
-		/// The core count under the name that cPrcList reads; both names give the same value.
-		/// </summary>
-		public class coreLink
-		{
-			public static int cpuCount
-			{
-				get
-				{
-					return coreCount;
-				}
-			}
-		}
-
 		private static DateTime idleStart = DateTime.Now;
 
 		public cPrcList prcList;

@@ -387,7 +387,7 @@ namespace op
 			{
 				cpu_x64 = Form1.getIdle();
 				// Gets the core-count suffix, for example " x4".
-				x64 = " x" + Form1.coreLink.cpuCount;
+				x64 = " x" + Form1.coreCount;
 			}
 			else
 			{
