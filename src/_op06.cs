@@ -189,7 +189,7 @@ namespace op
 		public double memMax = 0;
 
 		private Process[] prc;
-		private double cpu_x64;
+		private double cpuTime;
 
 		public cPrcList()
 		{
@@ -251,18 +251,17 @@ namespace op
 						// TotalProcessorTime.
 						if (prc[i].Id < 4)
 						{
-							cpu_x64 = Form1.getIdle();
+							cpuTime = Form1.getIdle();
 						}
 						else
 						{
-							cpu_x64 = prc[i].TotalProcessorTime.TotalMilliseconds;
+							cpuTime = prc[i].TotalProcessorTime.TotalMilliseconds;
 						}
 
 						// oldCPU holds the total from the last update, so curCPU is the time used
 						// since then. For example, 1450 ms now minus 1200 ms before gives 250.
-						double curCPU = (cpu_x64 - ((cPrcItem)this[this.idx]).oldCPU);
-						((cPrcItem)this[this.idx]).curCPU = curCPU;
-						((cPrcItem)this[this.idx]).oldCPU = cpu_x64;
+						((cPrcItem)this[this.idx]).curCPU = cpuTime - ((cPrcItem)this[this.idx]).oldCPU;
+						((cPrcItem)this[this.idx]).oldCPU = cpuTime;
 						((cPrcItem)this[this.idx]).curMEM = prc[i].WorkingSet64;
 						((cPrcItem)this[this.idx]).prio = prio;
 					}
@@ -382,21 +381,21 @@ namespace op
 
 			IntPtr hwnd = new IntPtr(FindWindow(prc[i].ProcessName, null));
 
-			string x64 = "";
+			string coreSuffix = "";
 			if (prc[i].Id < 4)
 			{
-				cpu_x64 = Form1.getIdle();
+				cpuTime = Form1.getIdle();
 				// Gets the core-count suffix, for example " x4".
-				x64 = " x" + Form1.coreCount;
+				coreSuffix = " x" + Form1.coreCount;
 			}
 			else
 			{
-				cpu_x64 = prc[i].TotalProcessorTime.TotalMilliseconds;
+				cpuTime = prc[i].TotalProcessorTime.TotalMilliseconds;
 			}
 
 			// oldCPU starts equal to the current total, so the first update measures only the time
 			// since the row was added. smtCPU starts at 0 and rises from there through smoothing.
-			this.Add(new cPrcItem(prc[i].Id, hwnd, prc[i].ProcessName + x64, file, cpu_x64, cpu_x64, 0, prc[i].WorkingSet64, prc[i].WorkingSet64, prio));
+			this.Add(new cPrcItem(prc[i].Id, hwnd, prc[i].ProcessName + coreSuffix, file, cpuTime, cpuTime, 0, prc[i].WorkingSet64, prc[i].WorkingSet64, prio));
 		}
 
 		/// <summary>
