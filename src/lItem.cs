@@ -85,7 +85,7 @@ namespace op
 
 		private System.Diagnostics.ProcessPriorityClass prcPrio_old = System.Diagnostics.ProcessPriorityClass.Normal;
 
-		private System.Drawing.Image ingPrio = Form1.imgPrio3;
+		private System.Drawing.Image imgPrio = Form1.imgPrio3;
 
 		public int prcCPU = 50;
 
@@ -186,7 +186,6 @@ namespace op
 		{
 			InitializeComponent();
 			new ioMenuItems(contextMenu1, Form1.iconProvider.ItemIcons);
-			string magicPath = System.Windows.Forms.Application.StartupPath + "\\ui\\default\\";
 		}
 
 		/// <summary>
@@ -208,7 +207,7 @@ namespace op
 			{
 				if (prcPrio == System.Diagnostics.ProcessPriorityClass.RealTime)
 				{
-					ingPrio = Form1.imgPrio0;
+					imgPrio = Form1.imgPrio0;
 					miSet0.Checked = true;
 				}
 				else
@@ -217,7 +216,7 @@ namespace op
 				}
 				if (prcPrio == System.Diagnostics.ProcessPriorityClass.High)
 				{
-					ingPrio = Form1.imgPrio1;
+					imgPrio = Form1.imgPrio1;
 					miSet1.Checked = true;
 				}
 				else
@@ -226,7 +225,7 @@ namespace op
 				}
 				if (prcPrio == System.Diagnostics.ProcessPriorityClass.AboveNormal)
 				{
-					ingPrio = Form1.imgPrio2;
+					imgPrio = Form1.imgPrio2;
 					miSet2.Checked = true;
 				}
 				else
@@ -235,7 +234,7 @@ namespace op
 				}
 				if (prcPrio == System.Diagnostics.ProcessPriorityClass.Normal)
 				{
-					ingPrio = Form1.imgPrio3;
+					imgPrio = Form1.imgPrio3;
 					miSet3.Checked = true;
 				}
 				else
@@ -244,7 +243,7 @@ namespace op
 				}
 				if (prcPrio == System.Diagnostics.ProcessPriorityClass.BelowNormal)
 				{
-					ingPrio = Form1.imgPrio4;
+					imgPrio = Form1.imgPrio4;
 					miSet4.Checked = true;
 				}
 				else
@@ -253,7 +252,7 @@ namespace op
 				}
 				if (prcPrio == System.Diagnostics.ProcessPriorityClass.Idle)
 				{
-					ingPrio = Form1.imgPrio5;
+					imgPrio = Form1.imgPrio5;
 					miSet5.Checked = true;
 				}
 				else
@@ -372,9 +371,9 @@ namespace op
 				{
 					System.Diagnostics.FileVersionInfo fileVersionInfo = System.Diagnostics.FileVersionInfo.GetVersionInfo(prcFile);
 					prcDesc = fileVersionInfo.FileDescription ?? "";
-					// Flags 1u|256u request the small icon. Its handle arrives in shinfo.hIcon; the
-					// row keeps a copy and gives the shell's handle back.
-					hImgSmall = lItem.Win32.SHGetFileInfo(prcFile, 0u, ref shinfo, (uint)System.Runtime.InteropServices.Marshal.SizeOf(shinfo), 1u | 256u);
+					// The small icon's handle arrives in shinfo.hIcon; the row keeps a copy and gives
+					// the shell's handle back.
+					hImgSmall = lItem.Win32.SHGetFileInfo(prcFile, 0u, ref shinfo, (uint)System.Runtime.InteropServices.Marshal.SizeOf(shinfo), lItem.Win32.SHGFI_SMALLICON | lItem.Win32.SHGFI_ICON);
 					imgIcon = null;
 					imgIcon = (System.Drawing.Icon)System.Drawing.Icon.FromHandle(shinfo.hIcon).Clone();
 					lItem.Win32.DestroyIcon(shinfo.hIcon);
@@ -447,7 +446,7 @@ namespace op
 					g.DrawImage(Form1.imgIconNa, new System.Drawing.Rectangle(2, 2, 16, 16));
 				}
 			}
-			g.DrawImage(ingPrio, 10, 10, 10, 10);
+			g.DrawImage(imgPrio, 10, 10, 10, 10);
 			if (selMode == 1 || selMode == 2 || selMode == 3)
 			{
 				// The text colour is darkened by 40 per channel, floored at 0, then restored from
@@ -777,29 +776,29 @@ namespace op
 
 			            // A copy of the row rides inside the drag window. update() on it sees a
 			            // new id, so it loads its own title and icon.
-			            lItem test = new lItem();
+			            lItem copy = new lItem();
 
-			            test.prcName = prcName;
+			            copy.prcName = prcName;
 
-			            test.prcFile = prcFile;
+			            copy.prcFile = prcFile;
 
-			            test.prcHwnd = prcHwnd;
+			            copy.prcHwnd = prcHwnd;
 
-			            test.prcMEM = prcMEM;
+			            copy.prcMEM = prcMEM;
 
-			            test.prcPrio = prcPrio;
+			            copy.prcPrio = prcPrio;
 
-			            test.prcTitle = prcTitle;
+			            copy.prcTitle = prcTitle;
 
-			            test.prcCPU = prcCPU;
+			            copy.prcCPU = prcCPU;
 
-			            test.prcID = prcID;
+			            copy.prcID = prcID;
 
-			            test.update();
+			            copy.update();
 
-			            test.Location = new Point(0, 0);
+			            copy.Location = new Point(0, 0);
 
-			            Form1.di.Controls.Add(test);
+			            Form1.di.Controls.Add(copy);
 
 			            Form1.di.Show();
 

@@ -83,7 +83,7 @@ public class MainWindowTests : AppTest
 		UI.Run(() => Item(Row(p).ContextMenu, "very Low (advanced)").PerformClick());
 		p.Refresh();
 		Assert.Equal(ProcessPriorityClass.Idle, p.PriorityClass);
-		UI.WaitFor(() => Row(p) != null && Field<System.Drawing.Image>(Row(p), "ingPrio") == Form1.imgPrio5 && Item(Row(p).ContextMenu, "very Low (advanced)").Checked, "icon");
+		UI.WaitFor(() => Row(p) != null && Field<System.Drawing.Image>(Row(p), "imgPrio") == Form1.imgPrio5 && Item(Row(p).ContextMenu, "very Low (advanced)").Checked, "icon");
 		Assert.False(UI.Get(() => Item(Row(p).ContextMenu, "$03Normal").Checked));
 	}
 
