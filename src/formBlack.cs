@@ -67,7 +67,7 @@ public class formBlack : System.Windows.Forms.Form
 			if(Form1.formAniOn) {
 				Bitmap bmp = new Bitmap(this.Width,this.Height,System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 				this.DrawToBitmap(bmp,new Rectangle(0,0,this.Width,this.Height));
-				ioUiCore.fCloseAni f_exit = new ioUiCore.fCloseAni(bmp,this.Location);
+				new ioUiCore.fCloseAni(bmp,this.Location);
 				
 				bmp.Dispose();
 			}
@@ -560,8 +560,7 @@ public class formBlack : System.Windows.Forms.Form
 		public void writeData(string name,string file)
 		{
 			StreamWriter sw = File.AppendText(datFile);
-			string s = "}";
-			sw.WriteLine(name+s+file);
+			sw.WriteLine(name+"}"+file);
 			sw.Flush();
 			sw.Close();
 		}

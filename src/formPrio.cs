@@ -596,10 +596,10 @@ namespace op
 			// is read before its row is added.
 			while ((input=file.ReadLine())!=null) {
 				try{
-					string[] test=input.Split('}');
-					int prioIndex = System.Convert.ToInt32( test.GetValue(2) );
-					lvPrio.Items.Add( test.GetValue(0).ToString(), 0 );
-					lvPrio.Items[lvPrio.Items.Count-1].SubItems.Add( test.GetValue(1).ToString() );
+					string[] fields=input.Split('}');
+					int prioIndex = System.Convert.ToInt32( fields.GetValue(2) );
+					lvPrio.Items.Add( fields.GetValue(0).ToString(), 0 );
+					lvPrio.Items[lvPrio.Items.Count-1].SubItems.Add( fields.GetValue(1).ToString() );
 					lvPrio.Items[lvPrio.Items.Count-1].ImageIndex = prioIndex;
 				}catch{}
 			}
@@ -626,10 +626,10 @@ namespace op
 			Console.WriteLine ("del: "+name );
 			while ((input=file.ReadLine())!=null) {
 				try{
-					string[] test=input.Split('}');
+					string[] fields=input.Split('}');
 					// Keeps every line whose first field differs from name, then rewrites the file
 					// with them.
-					if ( test.GetValue(0).ToString() != name ){
+					if ( fields.GetValue(0).ToString() != name ){
 						
 						existing.Add (input);
 					}
@@ -699,11 +699,11 @@ namespace op
 			string Data = (string)e.Data.GetData(DataFormats.StringFormat);
 			
 			//add text to ListView
-			string[] data2 = Data.Split('}');
+			string[] fields = Data.Split('}');
 			// Dropped text is split on '}': field 0 is ignored, 1 is the name, 2 is the path, and
 			// 3 is the priority index. Other text, with fewer fields or no number, is ignored.
 			try{
-				this.addItem( data2.GetValue(1).ToString(), data2.GetValue(2).ToString(), this.intToPrio ( System.Convert.ToInt32( data2.GetValue(3) ) ) );
+				this.addItem( fields.GetValue(1).ToString(), fields.GetValue(2).ToString(), this.intToPrio ( System.Convert.ToInt32( fields.GetValue(3) ) ) );
 			}catch ( IndexOutOfRangeException ){
 			}catch ( FormatException ){
 			}
